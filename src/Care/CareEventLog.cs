@@ -61,7 +61,7 @@ public sealed class CareEventLog
         new CareLogEvent(t, CareLogEventKind.SessionEnd), new ScreenEvent(t, "care_feed_session_end"));
 
     public void PowerAdjusted(bool toFocus, int changed, bool complete, DateTimeOffset t) => Emit(
-        new CareLogEvent(t, toFocus ? CareLogEventKind.PowerFocus : CareLogEventKind.PowerRestore, ChangedCount: changed, PlanComplete: complete),
+        new CareLogEvent(t, toFocus ? CareLogEventKind.PowerApplied : CareLogEventKind.PowerRestored, Count: changed, Complete: complete),
         changed > 0 ? new ScreenEvent(t, toFocus ? "care_feed_power_focus_fmt" : "care_feed_power_restore_fmt", changed.ToString()) : null);
 
     public void Applied(string name, CareTier tier, double cpuPercent, bool fullGate, bool pCoreGate, double poolLoad, double? pCoreLoad, DateTimeOffset t) => Emit(
@@ -69,7 +69,7 @@ public sealed class CareEventLog
         new ScreenEvent(t, tier switch { CareTier.Priority => "care_feed_applied_priority_fmt", CareTier.Suppress => "care_feed_applied_suppress_fmt", _ => "care_feed_applied_auto_fmt" }, CareDisplayNames.For(name)));
 
     public void ApplyFailed(string name, CareTier tier, DateTimeOffset t) => Emit(
-        new CareLogEvent(t, CareLogEventKind.ApplyFailed, name, Tier: tier),
+        new CareLogEvent(t, CareLogEventKind.HandFailed, name, Tier: tier),
         new ScreenEvent(t, tier == CareTier.Priority ? "care_feed_fail_priority_fmt" : "care_feed_fail_suppress_fmt", CareDisplayNames.For(name)));
 
     public void RestoreObserved(string name, CareRestoreReason reason, CareHandOutcome outcome, DateTimeOffset t)
@@ -79,12 +79,12 @@ public sealed class CareEventLog
         // go to the sink alone.
         if (outcome == CareHandOutcome.Restored && reason is CareRestoreReason.Calmed or CareRestoreReason.ExemptSignal or CareRestoreReason.TierChanged)
             screen = new ScreenEvent(t, "care_feed_restored_fmt", CareDisplayNames.For(name), ReasonKey(reason));
-        Emit(new CareLogEvent(t, CareLogEventKind.RestoreObserved, name, null, null, null, null, null, null, null, reason, outcome.ToString()), screen);
+        Emit(new CareLogEvent(t, CareLogEventKind.Restored, name, null, null, null, null, null, null, null, reason, outcome.ToString()), screen);
     }
 
     public void GateEpisodeClosed(CareGateEpisode ep) => Emit(
-        new CareLogEvent(ep.End, CareLogEventKind.GateEpisodeClosed, EpisodeStart: ep.Start,
-            FullGateSeen: ep.FullGateSeen, PCoreGateSeen: ep.PCoreGateSeen, PeakPoolPercent: ep.PeakPoolPercent, PeakPCorePercent: ep.PeakPCorePercent), null);
+        new CareLogEvent(ep.End, CareLogEventKind.GateEpisode, EpisodeStart: ep.Start,
+            FullGate: ep.FullGateSeen, PCoreGate: ep.PCoreGateSeen, PeakPoolPercent: ep.PeakPoolPercent, PeakPCorePercent: ep.PeakPCorePercent), null);
 
     public void OrphanSwept(int count, string what, DateTimeOffset t) => Emit(
         new CareLogEvent(t, CareLogEventKind.OrphanSwept, null, null, null, null, null, null, null, null, null, what, count), null);
@@ -94,7 +94,7 @@ public sealed class CareEventLog
         // An empty list emits nothing at all, not even to the sink.
         if (names.Count == 0) return;
         string joined = string.Join(", ", names);
-        Emit(new CareLogEvent(t, CareLogEventKind.DesignationsUnseen, joined, ChangedCount: names.Count),
+        Emit(new CareLogEvent(t, CareLogEventKind.DesignationsUnseen, joined, Count: names.Count),
             new ScreenEvent(t, "care_feed_unseen_fmt", joined));
     }
 

@@ -7,6 +7,7 @@ public enum ChainRole
     /// </summary>
     Device,     // the node the diagnosis found
     Function,   // composite function in a container
+    VendorStack, // vendor driver stack on top of the device
     Hub,        // USB hub the device hangs off
     Controller, // USB host controller or a PCI device
 }

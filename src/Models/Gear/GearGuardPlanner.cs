@@ -13,8 +13,8 @@ public static class GearGuardPlanner
     public static IReadOnlyList<GearEntry> Plan(DeviceLogicalEvent ev, IReadOnlyList<GearEntry> marked, IReadOnlyDictionary<string, DateTimeOffset> lastRun, DateTimeOffset now)
     {
         var due = new List<GearEntry>();
-        // Only add events qualify; removals and other kinds never trigger a re-audit.
-        if (ev.Kind != DeviceEventKind.Add)
+        // Only attach events qualify; removals and other kinds never trigger a re-audit.
+        if (ev.Kind != DeviceEventKind.Attach)
             return due;
         foreach (var g in marked)
         {

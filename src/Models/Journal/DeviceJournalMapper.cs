@@ -12,14 +12,14 @@ public static class DeviceJournalMapper
     public const string DetachKind = "device_detach";
 
     /// <summary>
-    /// Every kind other than Arrival becomes a detach. The timestamp is the burst's first
+    /// Every kind other than Attach becomes a detach. The timestamp is the burst's first
     /// notification. Note looks like "USB\VID_046D&amp;PID_C52B\5&amp;1A2B3C4D&amp;0".
     /// </summary>
     public static JournalEntry ToEntry(DeviceLogicalEvent ev, string resolvedName)
         => new()
         {
             Timestamp = ev.FirstSeen,
-            Kind = ev.Kind == DeviceEventKind.Arrival ? AttachKind : DetachKind,
+            Kind = ev.Kind == DeviceEventKind.Attach ? AttachKind : DetachKind,
             Target = string.IsNullOrWhiteSpace(resolvedName) ? ev.GroupKey : resolvedName,
             Value = ev.NotificationCount,
             Note = $"{ev.Bus}\\{ev.GroupKey}\\{ev.SampleInstance}",

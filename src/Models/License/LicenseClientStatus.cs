@@ -15,26 +15,3 @@ public enum LicenseClientStatus
     NotBound,              // the server has no licence for the fingerprint
     RegistrationClosed,
 }
-
-/// <summary>
-/// Pending means the check has not finished; no access is granted yet.
-/// </summary>
-public enum PlusAccessState
-{
-    Pending,
-    Unlocked,
-    Locked,
-}
-
-/// <summary>
-/// Why Plus is locked; None goes with the other access states.
-/// </summary>
-public enum PlusLockReason
-{
-    None,
-    NoLicense,
-    TrialExpired,
-    MajorVersionTooOld,
-    WrongDevice,
-    Invalid,
-}

@@ -1,0 +1,33 @@
+using JalviVan.Domain.Enums;
+
+namespace JalviVan.Application.UsbTopology;
+
+/// <summary>Speed labels for the USB tree: the link's current speed and the device's best.</summary>
+public static class UsbSpeedFormatter
+{
+    /// <summary>
+    /// The current link and, when known, the best the device can do, e.g. "USB 2.0 (480 Mbps) · 최대 5 Gbps".
+    /// The best comes from <paramref name="maxCapableGbps"/>, else from the bcdUSB version.
+    /// </summary>
+    public static string DeviceLabel(ushort bcdUsb, UsbNegotiatedSpeed negotiatedSpeed, int maxCapableGbps)
+    {
+        var link = negotiatedSpeed switch
+        {
+            UsbNegotiatedSpeed.Low => "USB 1.1 (1.5 Mbps)",
+            UsbNegotiatedSpeed.Full => "USB 1.1 (12 Mbps)",
+            UsbNegotiatedSpeed.High => "USB 2.0 (480 Mbps)",
+            UsbNegotiatedSpeed.USB_3_0 => "USB 3.0 (5 Gbps)",
+            UsbNegotiatedSpeed.USB_3_1 => "USB 3.1 (10 Gbps)",
+            _ => bcdUsb > 0 ? $"USB {bcdUsb >> 8}.{(bcdUsb >> 4) & 0xF}" : "USB",
+        };
+        var best = maxCapableGbps > 0 ? $"{maxCapableGbps} Gbps" : bcdUsb switch
+        {
+            >= 0x310 => "10 Gbps",
+            >= 0x300 => "5 Gbps",
+            >= 0x200 => "480 Mbps",
+            >= 0x100 => "12 Mbps",
+            _ => null,
+        };
+        return best is null ? link : $"{link} · 최대 {best}";
+    }
+}
