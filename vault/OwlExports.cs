@@ -54,6 +54,18 @@ public static unsafe class OwlExports
         7 => Reply(JournalCore.Summarize(Entries.Get(Read(req, C.WireHandleReq).Handle)), C.ListJournalSummaryItem),
         8 => Reply(JournalCore.Observed(Read(req, C.WireObservedReq)), C.Int64),
         9 => Reply(JournalCore.Latency(Read(req, C.WireLatencyReq)), C.LatencyWatchVerdict),
+        10 => Reply(KindCatalog.Resolve(Read(req, C.WireKindReq).Kind), C.JournalKindInfo),
+        11 => Reply(CatalogCore.Display(Read(req, C.WireDisplayReq)), C.Int32),
+        12 => Reply(CatalogCore.IsSystemHost(Read(req, C.WireNameReq).Name), C.Boolean),
+        13 => Reply(CatalogCore.Bugcheck(Read(req, C.WireNameReq).Name), C.BugcheckInfo),
+        14 => Reply(CatalogCore.CrashModuleLine(Read(req, C.WireClueModuleReq)), C.String),
+        15 => Reply(CatalogCore.WheaSourceLine(Read(req, C.WireClueNotesReq)), C.String),
+        16 => Reply(CatalogCore.GpuTdrLine(Read(req, C.WireClueTdrReq)), C.String),
+        17 => Reply(CatalogCore.IsUnknownApp(Read(req, C.WireNameReq).Name), C.Boolean),
+        18 => Reply(CatalogCore.ClueFromNote(Read(req, C.WireClueFromNoteReq)), C.String),
+        19 => Reply(CatalogCore.Briefing(Read(req, C.WireBriefingReq)), C.String),
+        20 => Reply(CatalogCore.Startup(Read(req, C.WireStartupReq)), C.StartupCheckResult),
+        21 => Reply(CatalogCore.GearRecap(Read(req, C.WireGearRecapReq)), C.ListGearRecapRow),
         _ => throw new InvalidOperationException($"unknown method id {method}"),
     };
 
