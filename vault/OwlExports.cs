@@ -66,6 +66,17 @@ public static unsafe class OwlExports
         19 => Reply(CatalogCore.Briefing(Read(req, C.WireBriefingReq)), C.String),
         20 => Reply(CatalogCore.Startup(Read(req, C.WireStartupReq)), C.StartupCheckResult),
         21 => Reply(CatalogCore.GearRecap(Read(req, C.WireGearRecapReq)), C.ListGearRecapRow),
+        22 => Reply(CareCore.Snapshot(Read(req, C.WireCareSnapshotReq)), C.CareSnapshot),
+        23 => Reply(CareCore.IsShellCritical(Read(req, C.WireNameReq).Name), C.Boolean),
+        24 => Reply(CareCore.Gates(Read(req, C.WireCareGatesReq).Snapshot), C.CareGates),
+        25 => Reply(CareCore.CreateEngine(Read(req, C.WireEngineCreateReq)), C.Int64),
+        26 => Reply(CareCore.Evaluate(Read(req, C.WireEngineEvalReq)), C.ListCareCommand),
+        27 => Reply(CareCore.ApplyResult(Read(req, C.WireEngineApplyResultReq)), C.Boolean),
+        29 => Reply(CareCore.SuppressionTarget(Read(req, C.WireSuppressReq)), C.NullableCareProcessState),
+        30 => Reply(CareCore.RestorePlan(Read(req, C.WireRestorePlanReq)), C.NullableCareProcessState),
+        31 => Reply(CareCore.PowerApply(Read(req, C.WirePowerApplyReq)), C.ListCarePowerOwnership),
+        32 => Reply(CareCore.PowerRestore(Read(req, C.WirePowerRestoreReq)), C.ListKeyValuePairStringString),
+        33 => Reply(CareCore.Unseen(Read(req, C.WireUnseenReq)), C.ListString),
         _ => throw new InvalidOperationException($"unknown method id {method}"),
     };
 
