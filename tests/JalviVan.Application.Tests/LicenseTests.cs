@@ -57,3 +57,46 @@ public sealed class LicenseTests
         Assert.Equal(expires, access.TrialExpiresAt);
     }
 }
+
+public sealed class LicenseSupportTests
+{
+    [Fact]
+    public void FingerprintFoldsStablyAndRejectsPlaceholderUuids()
+    {
+        Assert.Equal(DeviceFingerprint.Compute("uuid-1"), DeviceFingerprint.Compute("uuid-1"));
+        Assert.NotEqual(DeviceFingerprint.Compute("uuid-1"), DeviceFingerprint.Compute("uuid-2"));
+        Assert.Matches("^[0-9a-f]{64}$", DeviceFingerprint.Compute("uuid-1"));
+        Assert.Equal("disk", DeviceFingerprint.SourceTag(DeviceFingerprintSource.SystemDiskSerial));
+        Assert.True(DeviceFingerprint.IsUsableSmbiosUuid(" 4C4C4544-0042-3510-8052-B4C04F565631 "));
+        Assert.False(DeviceFingerprint.IsUsableSmbiosUuid("FFFFFFFF-ffff-FFFF-FFFF-FFFFFFFFFFFF"));
+        Assert.False(DeviceFingerprint.IsUsableSmbiosUuid("03000200-0400-0500-0006-000700080009"));
+        Assert.False(DeviceFingerprint.IsUsableSmbiosUuid("To be filled by O.E.M."));
+        Assert.False(DeviceFingerprint.IsUsableSmbiosUuid("4C4C4544-0042-3510-8052-B4C04F56563G"));
+    }
+
+    [Fact]
+    public void ServerMessagePicksTheLanguageAndTidiesIt()
+    {
+        var message = new LicenseServerMessage(" 키가\n 만료됐어요 ", "Key expired");
+
+        Assert.Equal("Key expired", message.For("EN-us"));
+        Assert.Equal("키가 만료됐어요", message.For("ko-KR"));
+        Assert.Equal("키가 만료됐어요", message.For(null));
+        Assert.Equal("only", new LicenseServerMessage(null, "only").For("ko"));
+        Assert.Null(new LicenseServerMessage(" ", null).For("ko"));
+        Assert.Equal(301, new LicenseServerMessage(new string('가', 400), null).For("ko")!.Length);
+    }
+
+    [Fact]
+    public void PlusGateNeedsAnUnlockedLicence()
+    {
+        var unlocked = new PlusAccess(PlusAccessState.Unlocked, PlusLockReason.None, LicenseTokenPayload.TypePaid, null);
+        var locked = new PlusAccess(PlusAccessState.Locked, PlusLockReason.NoTokenAtAll, null, null);
+
+        Assert.True(PlusGatePolicy.MayCollectJournal(owlEnabled: true, unlocked));
+        Assert.False(PlusGatePolicy.MayCollectJournal(owlEnabled: false, unlocked));
+        Assert.False(PlusGatePolicy.MayCollectJournal(owlEnabled: true, locked));
+        Assert.True(PlusGatePolicy.MayStartCareSession(unlocked));
+        Assert.False(PlusGatePolicy.MayStartCareSession(locked));
+    }
+}
