@@ -76,12 +76,13 @@ internal static class CareCore
     {
         private readonly Dictionary<CareProcessId, (CareTier Tier, DateTimeOffset Since)> _held = new();
         private readonly Dictionary<CareProcessId, CareTier> _pending = new();
+        private readonly Lock _gate = new();
         private DateTimeOffset? _gateOnSince, _gateOffSince;
         private DateTimeOffset _now;
 
         public List<CareCommand> Evaluate(CareSnapshot snapshot)
         {
-            lock (this)
+            lock (_gate)
             {
                 _now = snapshot.TimeUtc;
                 var gates = Gates(snapshot);
@@ -130,7 +131,7 @@ internal static class CareCore
         /// <summary>A confirmed apply starts the hold; a refused one is forgotten so a later tick may try again.</summary>
         public bool ApplyResult(CareProcessId id, bool applied)
         {
-            lock (this)
+            lock (_gate)
             {
                 if (!_pending.Remove(id, out var tier)) return false;
                 if (applied) _held[id] = (tier, _now);
