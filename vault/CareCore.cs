@@ -22,7 +22,7 @@ internal static class CareCore
 
     // -- 22–24: snapshot and gates -------------------------------------------------------------
 
-    public static bool IsShellCritical(string? name) => name is not null && ShellCritical.Contains(CatalogCore.BareName(name));
+    public static bool IsShellCritical(string? name) => name is not null && ShellCritical.Contains(CareDisplayNames.For(name));
 
     public static CareSnapshot Snapshot(WireCareSnapshotReq req)
     {
@@ -199,10 +199,10 @@ internal static class CareCore
 
     public static List<string> Unseen(WireUnseenReq req)
     {
-        var applied = (req.Applied ?? []).Select(a => CatalogCore.BareName(a.Name)).ToHashSet(StringComparer.OrdinalIgnoreCase);
+        var applied = (req.Applied ?? []).Select(a => CareDisplayNames.For(a.Name)).ToHashSet(StringComparer.OrdinalIgnoreCase);
         return (req.Designated ?? [])
             .Select(d => d.EffectiveMatchName)
-            .Where(m => !applied.Contains(CatalogCore.BareName(m)))
+            .Where(m => !applied.Contains(CareDisplayNames.For(m)))
             .Distinct()
             .ToList();
     }

@@ -1,4 +1,5 @@
 using JalviVan.Application;
+using JalviVan.Application.Care;
 using JalviVan.Application.Models.Diagnostics;
 using JalviVan.Application.Models.Gear;
 using JalviVan.Application.Models.Journal;
@@ -49,14 +50,7 @@ internal static class CatalogCore
         return (int)(IsSystemHost(req.Target) ? level - 1 : level);
     }
 
-    public static bool IsSystemHost(string? target) => target is not null && SystemHosts.Contains(BareName(target));
-
-    /// <summary>The name trimmed and without a trailing ".exe".</summary>
-    internal static string BareName(string name)
-    {
-        var trimmed = name.Trim();
-        return trimmed.EndsWith(".exe", StringComparison.OrdinalIgnoreCase) ? trimmed[..^4] : trimmed;
-    }
+    public static bool IsSystemHost(string? target) => target is not null && SystemHosts.Contains(CareDisplayNames.For(target));
 
     public static bool IsUnknownApp(string? name) => string.IsNullOrWhiteSpace(name) || UnknownAppNames.Contains(name.Trim());
 
