@@ -70,7 +70,7 @@ public sealed class CareEventLog
 
     public void ApplyFailed(string name, CareTier tier, DateTimeOffset t) => Emit(
         new CareLogEvent(t, CareLogEventKind.HandFailed, name, Tier: tier),
-        new ScreenEvent(t, tier == CareTier.Priority ? "care_feed_fail_priority_fmt" : "care_feed_fail_suppress_fmt", CareDisplayNames.For(name)));
+        new ScreenEvent(t, tier == CareTier.Suppress ? "care_feed_fail_suppress_fmt" : "care_feed_fail_priority_fmt", CareDisplayNames.For(name)));
 
     public void RestoreObserved(string name, CareRestoreReason reason, CareHandOutcome outcome, DateTimeOffset t)
     {

@@ -347,9 +347,10 @@ public static class DriverProblemCatalog
         }
         // Only the first token is compared and attached, so a long firmware name such as "ASUSTeK
         // COMPUTER INC." adds just "ASUSTeK" to the search.
-        var m = FirstToken(manufacturer);
-        // FirstToken yields an empty string for a blank manufacturer, and IsModelPlaceholder
-        // treats that as a placeholder, so the empty StartsWith check never decides the result.
+        // A placeholder maker such as "To be filled by O.E.M." is tested whole and becomes empty,
+        // as a blank one does; IsModelPlaceholder treats empty as a placeholder, so the empty
+        // StartsWith check never decides the result.
+        var m = IsModelPlaceholder(manufacturer) ? string.Empty : FirstToken(manufacturer);
         // For example "HP Inc." with "HP 1990UPW" gives "HP 1990UPW driver", while "LENOVO" with
         // "20XW" gives "LENOVO 20XW driver".
         var query = (!IsModelPlaceholder(m) && !p.StartsWith(m, StringComparison.OrdinalIgnoreCase))

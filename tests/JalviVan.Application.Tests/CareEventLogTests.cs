@@ -17,6 +17,7 @@ public sealed class CareEventLogTests
         log.SessionStarted(t);
         log.Applied("Game.exe", CareTier.Important, 40, true, false, 90, null, t);
         log.RestoreObserved("Game.exe", CareRestoreReason.Calmed, CareHandOutcome.Restored, t);
+        log.ApplyFailed("eldenring.exe", CareTier.Critical, t);
         log.PowerAdjusted(true, 2, true, t);
 
         var saved = CultureInfo.CurrentUICulture;
@@ -27,12 +28,13 @@ public sealed class CareEventLogTests
             CultureInfo.CurrentUICulture = new CultureInfo("en-US");
             var en = log.SessionLines;
 
-            Assert.Equal(4, ko.Count);
+            Assert.Equal(5, ko.Count);
             Assert.EndsWith("케어 세션을 시작했어요", ko[0]);
             Assert.EndsWith("Game 우선순위를 올렸어요", ko[1]);
             Assert.EndsWith("Game을(를) 되돌렸어요 (부하가 가라앉음)", ko[2]);
             Assert.EndsWith("Restored Game (load calmed down)", en[2]);
-            Assert.EndsWith("Switched 2 power settings to focus", en[3]);
+            Assert.EndsWith("Could not raise eldenring", en[3]);
+            Assert.EndsWith("Switched 2 power settings to focus", en[4]);
         }
         finally
         {

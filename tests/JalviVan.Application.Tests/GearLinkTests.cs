@@ -41,15 +41,16 @@ public sealed class GearLinkTests
         var report = Tree();
 
         Assert.Equal(GearLink.SpeedCautionText, GearLink.StatusSegment(GearLink.Find(report, "046D", "0001", null)!));
-        Assert.Equal("USB 2.0 (480 Mbps) · 최대 480 Mbps", GearLink.StatusSegment(GearLink.Find(report, "046d", "0002", null)!));
+        Assert.Equal("USB 2.0 (480 Mbps)", GearLink.StatusSegment(GearLink.Find(report, "046d", "0002", null)!));
         Assert.Equal((3, 1), (report.TotalDeviceCount, report.TotalEmptyPortCount));
     }
 
     [Fact]
     public void SpeedLabelNamesLinkAndBest()
     {
-        Assert.Equal("USB 3.1 (10 Gbps) · 최대 10 Gbps", GearLink.SpeedText(Node(1, 0x0310, UsbNegotiatedSpeed.USB_3_1)));
+        Assert.Equal("USB 3.0 (5 Gbps) · 최대 5 Gbps", GearLink.SpeedText(Node(1, 0x0320, UsbNegotiatedSpeed.USB_3_0)));
+        Assert.Equal("USB 1.1 (12 Mbps)", GearLink.SpeedText(Node(1, 0x0200, UsbNegotiatedSpeed.Full)));
         Assert.Equal("USB 2.0 (480 Mbps) · 최대 5 Gbps", GearLink.SpeedText(Node(1, 0x0300, UsbNegotiatedSpeed.High, maxGbps: 5)));
-        Assert.Equal("USB 2.1 · 최대 480 Mbps", GearLink.SpeedText(Node(1, 0x0210, UsbNegotiatedSpeed.Unknown)));
+        Assert.Equal("USB 2.1", GearLink.SpeedText(Node(1, 0x0210, UsbNegotiatedSpeed.Unknown)));
     }
 }

@@ -83,6 +83,8 @@ public sealed class LicenseSupportTests
         Assert.Equal("키가 만료됐어요", message.For("ko-KR"));
         Assert.Equal("키가 만료됐어요", message.For(null));
         Assert.Equal("only", new LicenseServerMessage(null, "only").For("ko"));
+        Assert.Equal("기기 한도에 도달했습니다", new LicenseServerMessage("기기 한도에 도달했습니다", "").For("en-US"));
+        Assert.Equal("only", new LicenseServerMessage(" ", "only").For("ko"));
         Assert.Null(new LicenseServerMessage(" ", null).For("ko"));
         Assert.Equal(301, new LicenseServerMessage(new string('가', 400), null).For("ko")!.Length);
     }

@@ -11,6 +11,7 @@ public sealed class MailboxTests
         Assert.Equal("abc", MailboxText.Sanitize("abcdef", maxLength: 3));
         Assert.Equal("evil_.exe", MailboxText.SanitizeFileName(@"..\..\evil?.exe"));
         Assert.Equal("file", MailboxText.SanitizeFileName(" ... "));
+        Assert.Equal("report", MailboxText.SanitizeFileName("report . "));
         Assert.Equal(new string('a', 115) + ".jpeg", MailboxText.SanitizeFileName(new string('a', 130) + ".jpeg"));
         Assert.True(MailboxText.IsAllowedFileName("shot.PNG"));
         Assert.False(MailboxText.IsAllowedFileName("setup.exe"));

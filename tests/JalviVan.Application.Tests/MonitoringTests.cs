@@ -111,6 +111,7 @@ public sealed class MonitoringTests
         Assert.Null(DriverProblemCatalog.PickMainboardModel(null, "Default string", "OEM", "To be filled by O.E.M."));
         Assert.Equal("ASUSTeK PRIME B650 driver", DriverProblemCatalog.BuildMainboardSearchKeyword("ASUSTeK COMPUTER INC.", "PRIME B650"));
         Assert.Equal("HP 1990UPW driver", DriverProblemCatalog.BuildMainboardSearchKeyword("HP Inc.", "HP 1990UPW"));
+        Assert.Equal("B450M DS3H driver", DriverProblemCatalog.BuildMainboardSearchKeyword("To be filled by O.E.M.", "B450M DS3H"));
         Assert.Null(DriverProblemCatalog.BuildMainboardSearchKeyword("LENOVO", "None"));
     }
 }

@@ -36,9 +36,11 @@ public sealed record LicenseServerMessage(string? Ko, string? En)
         // A null language, or any tag not starting with "en", prefers Korean. For example, "en-US"
         // and "EN" both prefer English.
         var preferEnglish = language != null && language.StartsWith("en", System.StringComparison.OrdinalIgnoreCase);
-        // If the preferred text is null, the other language is used. Null is returned only when
-        // both are null or blank.
-        var raw = preferEnglish ? En ?? Ko : Ko ?? En;
+        // If the preferred text is null or blank, the other language is used. Null is returned
+        // only when both are null or blank.
+        var raw = preferEnglish
+            ? (string.IsNullOrWhiteSpace(En) ? Ko : En)
+            : (string.IsNullOrWhiteSpace(Ko) ? En : Ko);
         return Tidy(raw);
     }
 

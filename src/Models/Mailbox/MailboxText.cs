@@ -68,7 +68,7 @@ public static class MailboxText
         }
 
         // NTFS cannot save "report." or "  name"; strip trailing dots/spaces.
-        var result = sb.ToString().Trim().Trim('.');
+        var result = sb.ToString().Trim().Trim('.', ' ');
         // A name made only of dots, spaces or stripped characters would otherwise end up empty.
         if (result.Length == 0) return "file";
 
