@@ -2,9 +2,9 @@ namespace JalviVan.Application.Abstractions;
 
 /// <summary>
 /// Power plan and power settings are separate categories, each with its own status, apply and
-/// revert.
+/// revert. The Care axes members also serve Care as its <see cref="ICarePowerIo"/>.
 /// </summary>
-public interface IPowerService
+public interface IPowerService : ICarePowerIo
 {
     Task<Models.Diagnosis.CategoryDiagnosisResult> GetPowerPlanStatusAsync(
         CancellationToken cancellationToken = default);
@@ -44,4 +44,22 @@ public interface IPowerService
         string key,
         string value,
         CancellationToken cancellationToken = default);
+
+    /// <summary>The Care axes' optimal values, as <see cref="CareOptimalAxes"/>.</summary>
+    IReadOnlyList<KeyValuePair<string, string>> ICarePowerIo.Optimal => CareOptimalAxes;
+
+    /// <summary>The current Care axes, as <see cref="ReadCareAxesAsync"/>.</summary>
+    Task<IReadOnlyDictionary<string, string>> ICarePowerIo.ReadAsync(CancellationToken cancellationToken) =>
+        ReadCareAxesAsync(cancellationToken);
+
+    /// <summary>Writes each request in order through <see cref="WriteCareAxisAsync"/>; the keys that took.</summary>
+    async Task<IReadOnlySet<string>> ICarePowerIo.WriteAsync(
+        IReadOnlyList<KeyValuePair<string, string>> requests, CancellationToken cancellationToken)
+    {
+        var written = new HashSet<string>();
+        foreach (var (key, value) in requests)
+            if (await WriteCareAxisAsync(key, value, cancellationToken))
+                written.Add(key);
+        return written;
+    }
 }

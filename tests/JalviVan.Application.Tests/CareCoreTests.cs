@@ -207,7 +207,7 @@ public sealed class CareCoreTests
     [Fact]
     public async Task PowerHandAppliesOptimalValuesAndRestoresWhatItStillOwns()
     {
-        var io = new FakePowerIo([new(CarePowerAxes.Plan, "high"), new(CarePowerAxes.CoreParking, "100"), new(CarePowerAxes.CoreParkingClass1, "100")]);
+        var io = new FakePowerService([new(CarePowerAxes.Plan, "high"), new(CarePowerAxes.CoreParking, "100"), new(CarePowerAxes.CoreParkingClass1, "100")]);
         io.Values[CarePowerAxes.Plan] = "balanced";
         io.Values[CarePowerAxes.CoreParking] = "50";
         io.Values[CarePowerAxes.CoreParkingClass1] = "100";
@@ -227,12 +227,17 @@ public sealed class CareCoreTests
     }
 
     [Fact]
-    public async Task PowerWriteThatFailsIsKeptForRetry()
+    public async Task RefusedPowerWriteIsNotOwnedOnApplyAndKeptOnRestore()
     {
-        var io = new FakePowerIo([new(CarePowerAxes.Plan, "high"), new(CarePowerAxes.CoreParking, "100")]);
+        var io = new FakePowerService([new(CarePowerAxes.Plan, "high"), new(CarePowerAxes.CoreParking, "100")]);
         io.Values[CarePowerAxes.Plan] = "balanced";
         io.Values[CarePowerAxes.CoreParking] = "50";
         var hand = new CarePowerHand(io);
+        io.Refuse.Add(CarePowerAxes.CoreParking);
+        Assert.Equal(1, await hand.ApplyAsync());
+        Assert.False(hand.LastApplyComplete);
+        Assert.Equal(CarePowerAxes.Plan, Assert.Single(hand.Owned).Key);
+        io.Refuse.Clear();
         await hand.ApplyAsync();
         io.Refuse.Add(CarePowerAxes.CoreParking);
 

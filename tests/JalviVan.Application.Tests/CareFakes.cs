@@ -1,6 +1,7 @@
 using JalviVan.Application.Abstractions;
 using JalviVan.Application.Care;
 using JalviVan.Application.Models.Care;
+using JalviVan.Application.Models.Diagnosis;
 
 namespace JalviVan.Application.Tests;
 
@@ -29,23 +30,32 @@ internal sealed class FakeOwnershipStore : ICareOwnershipStore
     public void Clear() => Records.Clear();
 }
 
-/// <summary>In-memory power axes.</summary>
-internal sealed class FakePowerIo(IReadOnlyList<KeyValuePair<string, string>> optimal) : ICarePowerIo
+/// <summary>In-memory power service: only the Care axes; the app hands in the real one.</summary>
+internal sealed class FakePowerService(IReadOnlyList<KeyValuePair<string, string>> optimal) : IPowerService
 {
     public readonly Dictionary<string, string> Values = new();
     public readonly HashSet<string> Refuse = new();
-    public IReadOnlyList<KeyValuePair<string, string>> Optimal => optimal;
+    public IReadOnlyList<KeyValuePair<string, string>> CareOptimalAxes => optimal;
 
-    public Task<IReadOnlyDictionary<string, string>> ReadAsync(CancellationToken cancellationToken) =>
+    public Task<IReadOnlyDictionary<string, string>> ReadCareAxesAsync(CancellationToken cancellationToken = default) =>
         Task.FromResult<IReadOnlyDictionary<string, string>>(new Dictionary<string, string>(Values));
 
-    public Task<IReadOnlySet<string>> WriteAsync(IReadOnlyList<KeyValuePair<string, string>> requests, CancellationToken cancellationToken)
+    public Task<bool> WriteCareAxisAsync(string key, string value, CancellationToken cancellationToken = default)
     {
-        var done = new HashSet<string>();
-        foreach (var (key, value) in requests)
-            if (!Refuse.Contains(key)) { Values[key] = value; done.Add(key); }
-        return Task.FromResult<IReadOnlySet<string>>(done);
+        if (Refuse.Contains(key)) return Task.FromResult(false);
+        Values[key] = value;
+        return Task.FromResult(true);
     }
+
+    public Task<CategoryDiagnosisResult> GetPowerPlanStatusAsync(CancellationToken cancellationToken = default) => throw new NotSupportedException();
+    public Task<CategoryDiagnosisResult> GetPowerSettingsStatusAsync(CancellationToken cancellationToken = default) => throw new NotSupportedException();
+    public Task<IReadOnlyList<PowerSettingDetail>> GetPowerSettingDetailsAsync(CancellationToken cancellationToken = default) => throw new NotSupportedException();
+    public Task ApplyPowerPlanAsync(CancellationToken cancellationToken = default) => throw new NotSupportedException();
+    public Task RevertPowerPlanAsync(CancellationToken cancellationToken = default) => throw new NotSupportedException();
+    public Task ApplyPowerSettingsAsync(CancellationToken cancellationToken = default) => throw new NotSupportedException();
+    public Task RevertPowerSettingsAsync(CancellationToken cancellationToken = default) => throw new NotSupportedException();
+    public Task ApplyPowerSettingAsync(string key, CancellationToken cancellationToken = default) => throw new NotSupportedException();
+    public Task RevertPowerSettingAsync(string key, CancellationToken cancellationToken = default) => throw new NotSupportedException();
 }
 
 /// <summary>In-memory power ownership ledger.</summary>
