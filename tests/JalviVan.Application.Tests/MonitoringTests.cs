@@ -35,6 +35,63 @@ public sealed class MonitoringTests
         Assert.Equal(("ram_pressure", 91.3, "RAM_PRESSURE|12.3||91.3|5"), (context.Target, context.Value, context.Note));
     }
 
+    /// <summary>Samples every 10 s from <paramref name="from"/> to <paramref name="to"/> seconds; the steps that are not None.</summary>
+    private static List<(int Second, BusyCaptureStep Step)> Drive(BusyCapturePolicy policy, int from, int to,
+        double cpu = 10, double core = 20, double ram = 50, double? gpu = null)
+    {
+        var steps = new List<(int, BusyCaptureStep)>();
+        for (var s = from; s <= to; s += 10)
+            if (policy.Observe(Now.AddSeconds(s), cpu, core, ram, gpu) is var step and not BusyCaptureStep.None)
+                steps.Add((s, step));
+        return steps;
+    }
+
+    [Fact]
+    public void SustainedBusyWarmsUpThenCapturesWithItsCauseAndCoolsDown()
+    {
+        var policy = new BusyCapturePolicy();
+
+        Assert.Equal([(120, BusyCaptureStep.WarmUp), (180, BusyCaptureStep.CaptureBusy), (1980, BusyCaptureStep.WarmUp)],
+            Drive(policy, 0, 1980, cpu: 30, core: 95));
+        Assert.Equal("BUSY_CORE", policy.LastCaptureNoteTag);
+    }
+
+    [Fact]
+    public void ReadingsBetweenTheLevelsKeepTheStateAndSampleGapsRestartTheSustain()
+    {
+        var ram = new BusyCapturePolicy();
+        Drive(ram, 0, 50, ram: 91);
+        Assert.Equal([(120, BusyCaptureStep.WarmUp), (180, BusyCaptureStep.CapturePressure)], Drive(ram, 60, 180, ram: 89));
+        Assert.Equal("RAM_PRESSURE", ram.LastCaptureNoteTag);
+
+        var gpu = new BusyCapturePolicy();
+        Drive(gpu, 0, 50, gpu: 25);
+        Drive(gpu, 60, 110, gpu: 16);
+        Assert.Empty(Drive(gpu, 120, 120, gpu: 14));
+        Assert.Equal([(250, BusyCaptureStep.WarmUp)], Drive(gpu, 130, 250, gpu: 25));
+
+        var gapped = new BusyCapturePolicy();
+        Drive(gapped, 0, 100, cpu: 60);
+        Drive(gapped, 140, 200, cpu: 60);
+        Assert.Equal([(260, BusyCaptureStep.WarmUp)], Drive(gapped, 210, 260, cpu: 30, core: 75));
+    }
+
+    [Fact]
+    public void BaselineFollowsUptimeAndWaitsOutBusyUpToTheCap()
+    {
+        var calm = new BusyCapturePolicy(firstBaselineAfter: TimeSpan.FromMinutes(5), baselineEvery: TimeSpan.FromMinutes(20));
+        Assert.Equal([(300, BusyCaptureStep.WarmUp), (360, BusyCaptureStep.CaptureBaseline), (1560, BusyCaptureStep.WarmUp)],
+            Drive(calm, 0, 1560));
+        Assert.Null(calm.LastCaptureNoteTag);
+
+        var busy = new BusyCapturePolicy(sustainFor: TimeSpan.FromHours(1), firstBaselineAfter: TimeSpan.FromMinutes(5),
+            baselineBusyDeferMax: TimeSpan.FromMinutes(10));
+        Assert.Equal([(900, BusyCaptureStep.WarmUp)], Drive(busy, 0, 900, cpu: 60));
+        var held = new BusyCapturePolicy(firstBaselineAfter: TimeSpan.FromMinutes(5));
+        Drive(held, 0, 60, cpu: 60);
+        Assert.Equal([(1860, BusyCaptureStep.WarmUp)], Drive(held, 70, 1860));
+    }
+
     [Fact]
     public void LatencyWindowRoundTripsThroughItsJournalRow()
     {

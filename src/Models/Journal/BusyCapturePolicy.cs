@@ -128,4 +128,71 @@ public sealed class BusyCapturePolicy
     /// <summary>"BUSY_CPU", "BUSY_CORE", "RAM_PRESSURE", or "GPU_BUSY" of the last
     /// generated capture, read by the saver service to build NoteTag.</summary>
     public string? LastCaptureNoteTag { get; private set; }
+
+    /// <summary>
+    /// Takes one heartbeat sample. Returns <see cref="BusyCaptureStep.WarmUp"/> when a capture is decided, that
+    /// capture's step on the first call once <see cref="CaptureWindow"/> has passed, else
+    /// <see cref="BusyCaptureStep.None"/>. One capture at a time; when several are due, busy goes first, then RAM
+    /// pressure, GPU and the baseline. <paramref name="gpuPercent"/> is null when the GPU engines were not read.
+    /// </summary>
+    public BusyCaptureStep Observe(DateTimeOffset now, double cpuPercent, double maxCorePercent, double ramPercent, double? gpuPercent)
+    {
+        // Time across a gap past MaxSampleGap was never observed: uptime and every sustain start over here.
+        if (_lastSeen is null || now - _lastSeen > MaxSampleGap)
+        {
+            _startedAt = now;
+            _busySince = _ramHighSince = _gpuHighSince = null;
+        }
+        _lastSeen = now;
+
+        var wasBusy = _busySince is not null;
+        _busySince = Track(_busySince, now,
+            cpuPercent >= BusyCpuPercent || maxCorePercent >= BusyMaxCorePercent,
+            cpuPercent < BusyCpuReleasePercent && maxCorePercent < BusyMaxCoreReleasePercent);
+        if (!wasBusy && _busySince is not null)
+            _busyCause = cpuPercent >= BusyCpuPercent ? "BUSY_CPU" : "BUSY_CORE";
+        _ramHighSince = Track(_ramHighSince, now, ramPercent >= RamPressurePercent, ramPercent < RamPressureReleasePercent);
+        // A null GPU reading neither starts nor clears GPU busy.
+        _gpuHighSince = Track(_gpuHighSince, now, gpuPercent >= GpuBusyPercent, gpuPercent < GpuBusyReleasePercent);
+        if (_busySince is not null)
+            _baselineHoldUntil = now + BaselineWakeHold;
+
+        if (_pending is { } pending)
+        {
+            if (now - _pendingSince < CaptureWindow)
+                return BusyCaptureStep.None;
+            _pending = null;
+            switch (pending)
+            {
+                case BusyCaptureStep.CaptureBusy: _lastBusyCapture = now; LastCaptureNoteTag = _busyCause; break;
+                case BusyCaptureStep.CapturePressure: _lastPressureCapture = now; LastCaptureNoteTag = "RAM_PRESSURE"; break;
+                case BusyCaptureStep.CaptureGpu: _lastGpuCapture = now; LastCaptureNoteTag = "GPU_BUSY"; break;
+                default: _lastBaselineCapture = now; LastCaptureNoteTag = null; break;
+            }
+            return pending;
+        }
+
+        var baselineDue = _lastBaselineCapture + _baselineEvery ?? _startedAt!.Value + _firstBaselineAfter;
+        var step =
+            Due(_busySince, _lastBusyCapture, _busyCooldown, now) ? BusyCaptureStep.CaptureBusy
+            : Due(_ramHighSince, _lastPressureCapture, _ramPressureCooldown, now) ? BusyCaptureStep.CapturePressure
+            : Due(_gpuHighSince, _lastGpuCapture, _gpuBusyCooldown, now) ? BusyCaptureStep.CaptureGpu
+            : now >= baselineDue && (now >= _baselineHoldUntil || now - baselineDue >= _baselineBusyDeferMax)
+                ? BusyCaptureStep.CaptureBaseline
+                : BusyCaptureStep.None;
+        if (step == BusyCaptureStep.None)
+            return step;
+        _pending = step;
+        _pendingSince = now;
+        return BusyCaptureStep.WarmUp;
+    }
+
+    /// <summary>Hysteresis: a state starts when <paramref name="start"/> holds and clears only when
+    /// <paramref name="release"/> does; otherwise it keeps its start time.</summary>
+    private static DateTimeOffset? Track(DateTimeOffset? since, DateTimeOffset now, bool start, bool release) =>
+        since is null ? (start ? now : null) : (release ? null : since);
+
+    /// <summary>True when a state has held for the sustain time and its tier's cooldown has passed.</summary>
+    private bool Due(DateTimeOffset? since, DateTimeOffset? lastCapture, TimeSpan cooldown, DateTimeOffset now) =>
+        now - since >= _sustainFor && (lastCapture is null || now - lastCapture >= cooldown);
 }
