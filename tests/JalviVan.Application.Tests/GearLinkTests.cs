@@ -51,6 +51,7 @@ public sealed class GearLinkTests
         Assert.Equal("USB 3.0 (5 Gbps) · 최대 5 Gbps", GearLink.SpeedText(Node(1, 0x0320, UsbNegotiatedSpeed.USB_3_0)));
         Assert.Equal("USB 1.1 (12 Mbps)", GearLink.SpeedText(Node(1, 0x0200, UsbNegotiatedSpeed.Full)));
         Assert.Equal("USB 2.0 (480 Mbps) · 최대 5 Gbps", GearLink.SpeedText(Node(1, 0x0300, UsbNegotiatedSpeed.High, maxGbps: 5)));
+        Assert.Equal("USB 3.1 (10 Gbps)", GearLink.SpeedText(Node(1, 0x0310, UsbNegotiatedSpeed.USB_3_1)));
         Assert.Equal("USB 2.1", GearLink.SpeedText(Node(1, 0x0210, UsbNegotiatedSpeed.Unknown)));
     }
 }
